@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface MagnetInterface
+{
+    void Attract(GameObject obj);
+    void Release(GameObject obj);
+}

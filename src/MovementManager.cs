@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MovementManager : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Weapon_Sword : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}
