@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public interface IDamageable
-{
-    void TakeDamage(float damage);
-}
 public abstract class Damage : MonoBehaviour
 {
     [SerializeField] public LayerMask _targetlayer;

@@ -105,6 +105,8 @@ public class PlayerController : MonoBehaviour, IDamageable
     {
         Manager.Input.MoveAction -= OnMove;
         Manager.Input.MoveAction += OnMove;
+        Manager.Input.InputAction -= OnInput;
+        Manager.Input.InputAction += OnInput;
 
         _magnet.OnGetExp -= OnGetExp;
         _magnet.OnGetExp += OnGetExp;
@@ -169,6 +171,7 @@ public class PlayerController : MonoBehaviour, IDamageable
         switch (evt)
         {
             case Define.InputEvent.Click:
+                OnAttack();
                 break;
             case Define.InputEvent.Down:
                 break;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Unity.VisualScripting;
 using UnityEngine;
 
 public class PoolManager : IManager
@@ -95,7 +96,7 @@ public class PoolManager : IManager
         {
             GameObject go = Object.Instantiate(original);
             go.name = original.name;
-            go.AddComponent<Poolable>().Path = _path; 
+            go.GetOrAddComponent<Poolable>().Path = _path; 
             return go;
         }
 

@@ -6,6 +6,17 @@ public partial class ResourceManager : IManager
 {
     private Dictionary<string, Object> _resources = new Dictionary<string, Object>();
 
+    public T Load<T>(string path) where T : Object
+    {
+        if (_resources.TryGetValue(path, out Object resource))
+            return resource as T;
+
+        T loaded = Resources.Load<T>(path);
+        if (loaded != null)
+            _resources.Add(path, loaded);
+        return loaded;
+    }
+
     public GameObject Instantiate(string path, Transform parent = null)
     {
         GameObject prefab = Load<GameObject>(path);

@@ -93,6 +93,7 @@ public class SpawnController : MonoBehaviour
         var go = Instantiate(protoType, position, rot);
         go.name = key;
         go.SetActive(true);
+        go.GetComponent<EnemyController>().Init(_enemyDatas[key]);
 
         _spawned.Add(go);
         return go;

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Movement_Base : MonoBehaviour
+{
+}
