@@ -69,6 +69,10 @@ public static class Program
         }
         else if (command == "move")
         {
+            // The finger lands on the joystick, then drags to (X, Y).
+            Pointer.current.position = joystick.center;
+            Pointer.current.press = true;
+            Engine.Tick(Scene.Frame);
             Press(joystick.center + new Vector2(x, y) * joystick.radius, seconds);
         }
         else

@@ -23,7 +23,10 @@ public class InputActions : IDisposable
     {
         private readonly InputActionMap _map;
 
-        public UIActions(InputActionMap map) { _map = map; }
+        public UIActions(InputActionMap map)
+        {
+            _map = map;
+        }
 
         public InputAction Point => _map.FindAction("Point");
         public InputAction Touch => _map.FindAction("Touch");

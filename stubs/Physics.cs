@@ -26,7 +26,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public float distance;
-        public Vector3 point;
         public Transform transform => collider.transform;
     }
 
@@ -101,7 +100,7 @@ namespace UnityEngine
                 if (outside <= 0f || along > 0f || discriminant < 0f) continue;
                 float distance = -along - MathF.Sqrt(discriminant);
                 if (distance <= maxDistance && (hitInfo.collider == null || distance < hitInfo.distance))
-                    hitInfo = new RaycastHit { collider = c, distance = distance, point = origin + direction * distance };
+                    hitInfo = new RaycastHit { collider = c, distance = distance };
             }
             return hitInfo.collider != null;
         }

@@ -24,7 +24,7 @@ namespace UnityEngine
         {
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
             if (!File.Exists(file)) return null;
-            if (typeof(T) == typeof(TextAsset)) return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) } as T;
+            if (typeof(T) == typeof(TextAsset)) return new TextAsset { text = File.ReadAllText(file) } as T;
             if (!s_prefabs.TryGetValue(path, out GameObject prefab))
             {
                 var members = new List<(Component, JsonElement)>();
