@@ -37,6 +37,7 @@ public class DetectionSystem : MonoBehaviour
     
     private bool _isTargetInSight = false;
     private float _currentTransitionTimer = 0.0f;
+    private float _lostSightTimer = 0.0f;
     private float _targetTransitionDuration = 0.0f;
     
     public event Action<DetectionStage> OnDetectionStageChanged;
@@ -82,6 +83,7 @@ public class DetectionSystem : MonoBehaviour
             _dStage = newStage;
             OnDetectionStageChanged?.Invoke(_dStage);
             _currentTransitionTimer = 0.0f; // Reset timer on stage change
+            _lostSightTimer = 0.0f;
         }
     }
     
@@ -144,6 +146,7 @@ public class DetectionSystem : MonoBehaviour
             case DetectionStage.Stage1: // Suspicious
                 if(IsTargetInSight && Vector3.Distance(TargetCharacter.position, transform.position) <= _detectionDistance)
                 {
+                    _lostSightTimer = 0.0f;
                     // Timer to transition to Stage2
                     if (_currentTransitionTimer >= 1.0f)
                     {
@@ -153,8 +156,10 @@ public class DetectionSystem : MonoBehaviour
                 }
                 else
                 {
+                    _currentTransitionTimer = 0.0f;
+                    _lostSightTimer += Time.deltaTime;
                     // Timer to transition back to Stage0
-                    if (_currentTransitionTimer >= 3.0f)
+                    if (_lostSightTimer >= 3.0f)
                     {
                         UpdateDetectionStage(DetectionStage.Stage0);
                         _currentTransitionTimer = 0.0f;

@@ -170,7 +170,11 @@ public class CombatTests : GameTest
         At(0.2f, Stage2);
         At(4.8f, Stage2);
         At(0.2f, Stage1);
-        At(2.8f, Stage1);
+        At(2f, Stage1);
+        target.position = new Vector3(0f, 0f, 10f);
+        At(0.2f, Stage1);
+        target.position = new Vector3(0f, 0f, -10f);
+        At(2.9f, Stage1);
         At(0.2f, Stage0);
         Assert.Equal(new[] { Stage1, Stage2, Stage3, Stage2, Stage1, Stage0 }, stages);
     }
