@@ -195,12 +195,11 @@ public class PlayerController : MonoBehaviour, IDamageable
     }
 
 
-    private void EquipWeapon(Transform transform, string path)
+    private void EquipWeapon(Transform socket, string path)
     {
         GameObject weaponInst = Manager.Resource.Instantiate(path);
-        Damage weaponScript = weaponInst.GetComponent<Damage>();
 
-        weaponInst.transform.SetParent(transform);
+        weaponInst.transform.SetParent(socket);
         weaponInst.transform.localPosition = Vector3.zero;
         weaponInst.transform.localRotation = Quaternion.identity;
         weaponInst.transform.localScale = Vector3.one;
