@@ -59,7 +59,7 @@ namespace Animation
             {
                 case AnimatorControllerParameterType.Bool:
                     bool v = Convert.ToBoolean(value);
-                    if (!cache.TryGetValue(key, out object prevB) || !Equals(v, (bool)prevB))
+                    if (!cache.TryGetValue(key, out object prevB) || !Equals(v, prevB))
                     {
                         animator.SetBool(name, v);
                         cache[key] = v;
@@ -77,7 +77,7 @@ namespace Animation
 
                 case AnimatorControllerParameterType.Int:
                     int i = Convert.ToInt32(value);
-                    if (!cache.TryGetValue(key, out object prevI) || !Equals(i, (int)prevI))
+                    if (!cache.TryGetValue(key, out object prevI) || !Equals(i, prevI))
                     {
                         animator.SetInteger(name, i);
                         cache[key] = i;
